@@ -70,17 +70,13 @@ namespace Interop.QBXMLRP2
             {
                 string objectName = query.Name.LocalName.Substring(0, query.Name.LocalName.Length - QueryRequestSuffix.Length);
                 List<XElement> found = company.Elements(objectName + "Ret").Select(ret => new XElement(ret)).ToList();
-                XElement response = new XElement(objectName + "QueryRs");
-                if (query.Attribute("requestID") != null)
-                {
-                    response.Add(new XAttribute("requestID", query.Attribute("requestID").Value));
-                }
-                response.Add(
+                // A missing requestID is null, which XElement leaves out.
+                responses.Add(new XElement(objectName + "QueryRs",
+                    query.Attribute("requestID"),
                     new XAttribute("statusCode", found.Count > 0 ? "0" : "1"),
                     new XAttribute("statusSeverity", "Info"),
                     new XAttribute("statusMessage", found.Count > 0 ? "Status OK" : "A query request did not find a matching object."),
-                    found);
-                responses.Add(response);
+                    found));
             }
 
             return "<?xml version=\"1.0\" ?>" + new XElement("QBXML", responses).ToString(SaveOptions.DisableFormatting);
