@@ -58,10 +58,18 @@ namespace QfmExternalCommunication.Tests
             QfmFileInfo dotted = Describe(_folder.Write("Acme QuickBooks19.0 Transfer.qbx", "not a header"));
             QfmFileInfo undotted = Describe(_folder.Write("Acme QuickBooks2018 Transfer.qbx", "not a header"));
             QfmFileInfo portable = Describe(_folder.Write("Acme QuickBooks2018 Portable.qbm", "not a header"));
+            string manyDotsFile = _folder.Write("Acme QuickBooks19.0.1 Transfer.qbx", "not a header");
+            QfmFileInfo manyDots = Describe(manyDotsFile);
 
             Assert.Equal(("QuickBooksBelVersion19", "Enterprise", "29"), (dotted.Version, dotted.Stratum, dotted.MajorRelease));
             Assert.Equal(("QuickBooksBelVersion2018", "Standard", "28"), (undotted.Version, undotted.Stratum, undotted.MajorRelease));
             Assert.Equal((Unknown, "", ""), (portable.Version, portable.Stratum, portable.MajorRelease));
+            Assert.Equal(("QuickBooksBelVersion19", "Enterprise", "29"), (manyDots.Version, manyDots.Stratum, manyDots.MajorRelease));
+            foreach (string locale in new[] { "en-GB", "en-CA" })
+            {
+                QBFileInfo.QBLocale = locale;
+                Assert.Equal("29", Describe(manyDotsFile).MajorRelease);
+            }
         }
 
         [Fact]

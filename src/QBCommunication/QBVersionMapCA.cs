@@ -171,9 +171,9 @@ namespace QfmExternalCommunication.QBCommunication
                     {
                         //examples: 10.5.9.2314
                         string[] arr = version.Split('.');
-                        // Exactly one dot is needed. With the six characters "13.abc", the split
-                        // gives "13" and "abc", so the major release is 13 + 10 = 23.
-                        if (arr.Length == 2)
+                        // Only the part before the first dot is read. With the six characters
+                        // "13.abc", the split gives "13" and "abc", so the major release is 13 + 10 = 23.
+                        if (arr.Length >= 2)
                         {
                             // Substring(0, 2) throws if the part before the dot has fewer than two
                             // characters; Convert.ToInt16 throws on non-digits. Both fall into the

@@ -152,12 +152,12 @@ namespace QfmExternalCommunication.QBCommunication
                     // added to handle portable file name coming with '.' before version, not required for company portable file.
                     if (version.Contains("."))
                     {
-                        // A dotted name such as "12.0xx" splits into two parts. Any other number
-                        // of dots gives the unknown version.
+                        // A dotted name such as "12.0xx" or "19.0.." splits into two or more
+                        // parts; only the part before the first dot is read.
                         string[] verstr = version.Split('.');
                         int majorRelease;
 
-                        if (verstr.Length == 2)
+                        if (verstr.Length >= 2)
                         {
                             // The first two digits plus 10 give the major release, for example
                             // "19.0" becomes 29. Non-digits make Convert throw and end in the

@@ -153,7 +153,7 @@ namespace QfmExternalCommunication.QBCommunication
                         string[] verstr = version.Split('.');
                         int majorRelease;
 
-                        if (verstr.Length == 2)
+                        if (verstr.Length >= 2)
                         {
                             // The two leading digits of the dotted form plus 10 give the major
                             // release, for example "19.0.." gives 29.
