@@ -154,14 +154,14 @@ namespace QfmExternalCommunication
         /// <summary>
         /// Get month. Default to 'January' if parameters are empty.
         /// </summary>
-        /// <param name="monthNode">Company Preferences Node</param>
+        /// <param name="companyNode">Company Preferences Node</param>
         /// <param name="tag">specific month tag</param>
         /// <returns>(extracted from the XML node or, January if the value cannot be determined)</returns>
-        private static string GetMonth(XmlNode monthNode, string tag)
+        private static string GetMonth(XmlNode companyNode, string tag)
         {
             // GetChildPathValue returns an empty string when the tag is absent, which is what
             // triggers the default below.
-            string month = QBDataAccess.GetChildPathValue(monthNode.CreateNavigator(), tag);
+            string month = QBDataAccess.GetChildPathValue(companyNode.CreateNavigator(), tag);
             if (String.IsNullOrEmpty(month))
             {
                 return (QBResource.DefaultMonth);
